@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using FSharp.Data.Json;
+using FSharp.Data;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
 using OAuth2Client;
@@ -147,6 +147,15 @@ namespace OAuthSequences
             public IEnumerator<Uri> enumerator;
             public int state;
             public JsonValue current;
+
+            public UriStringSequence(Secrets secrets, Uri element, IEnumerator<Uri> enumerator, int state, JsonValue current)
+            {
+                this.secrets = secrets;
+                this.element = element;
+                this.enumerator = enumerator;
+                this.state = state;
+                this.current = current;
+            }
 
             /// <summary>
             /// Mirrors RedirectUriSequence's states: 0 not started, 1 opened, 2 yielded, 3 done.
