@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FSharp.Data;
-using OAuth2Client;
 using Xunit;
 
 namespace OAuth2Client.Tests
