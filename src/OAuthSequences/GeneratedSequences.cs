@@ -62,7 +62,7 @@ namespace OAuthSequences
                         state = 2;
                         // A non-string or malformed entry throws here and leaves the state at 2,
                         // so Close still disposes the enumerator.
-                        current = new Uri(element.AsString(null));
+                        current = new Uri(element.AsString());
                         return 1;
                     }
                 }
