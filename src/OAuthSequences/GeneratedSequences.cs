@@ -7,7 +7,7 @@ using OAuth2Client;
 
 namespace OAuthSequences
 {
-    internal static partial class GeneratedSequences
+    internal static class GeneratedSequences
     {
         /// <summary>
         /// Yields the "redirect_uris" entries of a JSON body as URIs.
@@ -140,7 +140,7 @@ namespace OAuthSequences
         /// Yields the redirect URIs of the client secrets as JSON strings.
         /// </summary>
         [Serializable]
-        internal sealed partial class UriStringSequence : GeneratedSequenceBase<JsonValue>
+        internal sealed class UriStringSequence : GeneratedSequenceBase<JsonValue>
         {
             public Secrets secrets;
             public Uri element;
